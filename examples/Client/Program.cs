@@ -9,7 +9,7 @@ class Program {
 		server.Set_Appserver(args[0], args[1]);
 		object dataOUT;
 		string txtError;
-		int resultado = server.ProgramLogin(new object[] { args.Length > 2 ? args[2] : "" }, out dataOUT, out txtError);
+		int resultado = server.ProgramLogin(new object[] { args[2] }, out dataOUT, out txtError);
 		Console.WriteLine("ProgramLogin: " + resultado + " " + txtError);
 		if (resultado == 0) {
 			Console.WriteLine("BuscarFechaServidor: " + server.BuscarFechaServidor());
