@@ -19,8 +19,7 @@ public class AppServer {
 	public static void Main(string[] args)
 	{
 		int port = args.Length > 0 ? int.Parse(args[0]) : 8001;
-		Open(port);
-		Console.WriteLine("AppServer escuchando en net.tcp://localhost:" + port + "/KGnRepfrWCF");
+		Console.WriteLine("AppServer escuchando en " + Open(port).Description.Endpoints[0].Address);
 		Thread.Sleep(Timeout.Infinite);
 	}
 }
@@ -40,7 +39,7 @@ public class AppServerService : IAppServerService {
 
 	public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
 	{
-		string user = pDataIN != null && pDataIN.Length > 0 ? Convert.ToString(pDataIN[0]) : "";
+		string user = Convert.ToString(pDataIN[0]);
 		Console.WriteLine("ProgramLogin " + user);
 		pDataOUT = null;
 		pStError = "";
