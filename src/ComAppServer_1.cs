@@ -24,8 +24,7 @@ namespace Kactus.Gateway {
 			}
 			catch ( System.TimeoutException tex ) {
 				InicializaServer();
-				_RetorValue = com.AS_ApplyUpdates(ProviderName,Delta,MaxErrors,out ErrorCount,ref OwnerData);
-				return (_RetorValue == null) ? System.DBNull.Value : _RetorValue;
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + Message );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + ex.Message );

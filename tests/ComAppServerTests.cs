@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using Kactus.Gateway;
@@ -127,6 +128,18 @@ public class ComAppServerTests : IDisposable {
 		int recsOut;
 		COMException ex = Assert.Throws<COMException>(() => server.AS_GetRecords("prv", -1, out recsOut, 0, null, ref parametros, ref ownerData));
 		Assert.Equal("Usuario requerido", ex.Message);
+	}
+
+	[Fact]
+	public void TiempoAgotadoTrasActualizar_NoRepiteLaActualizacion()
+	{
+		Login();
+		AppServerService.Demora = 3000;
+		((IContextChannel)typeof(ComAppServer).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server)).OperationTimeout = TimeSpan.FromSeconds(1);
+		int errores, recsOut;
+		object ownerData = "", parametros = DBNull.Value;
+		Assert.Throws<COMException>(() => server.AS_ApplyUpdates("prvTardio", new byte[] { 1 }, 0, out errores, ref ownerData));
+		Assert.Equal(new byte[] { 1 }, server.AS_GetRecords("prvTardio", -1, out recsOut, 0, null, ref parametros, ref ownerData));
 	}
 
 	[Fact]

@@ -10,7 +10,7 @@ public class AppServer {
 	public static ServiceHost Open(int port)
 	{
 		ServiceHost host = new ServiceHost(typeof(AppServerService));
-		host.AddServiceEndpoint(typeof(IAppServerService), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/KGnRepfrWCF");
+		host.AddServiceEndpoint(typeof(IAppServerService), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + port + "/KGnRepfrWCF");
 		host.Description.Behaviors.Find<System.ServiceModel.Description.ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
 		host.Open();
 		return host;
@@ -28,6 +28,8 @@ public class AppServer {
 public class AppServerService : IAppServerService {
 	// Paquetes de datos por proveedor, compartidos por todas las sesiones mientras el proceso corre.
 	static readonly Dictionary<string, object> paquetes = new Dictionary<string, object>();
+	// Milisegundos que la próxima actualización tarda en responder después de hecha; una prueba la fija.
+	public static int Demora;
 	string usuario;
 
 	void Iniciada(string operacion, string nombre)
@@ -58,6 +60,7 @@ public class AppServerService : IAppServerService {
 		lock (paquetes)
 			paquetes[ProviderName] = Delta;
 		ErrorCount = 0;
+		Thread.Sleep(Interlocked.Exchange(ref Demora, 0));
 		return null;
 	}
 
