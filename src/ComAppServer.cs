@@ -24,7 +24,7 @@ namespace Kactus.Gateway {
 			}
 			catch ( System.TimeoutException tex ) {
 				InicializaServer();
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + MensajeInactividad );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + ex.Message );
@@ -82,7 +82,7 @@ namespace Kactus.Gateway {
 				return (com.AS_DataRequest(ProviderName, Param));
 			}
 			catch ( System.TimeoutException tex ) {
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + MensajeInactividad );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + ex.Message );
@@ -102,7 +102,7 @@ namespace Kactus.Gateway {
 				return (com.AS_GetProviderNames());
 			}
 			catch ( System.TimeoutException tex ) {
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + MensajeInactividad );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + ex.Message );
@@ -122,7 +122,7 @@ namespace Kactus.Gateway {
 				return (com.AS_GetParams(ProviderName,ref OwnerData));
 			}
 			catch ( System.TimeoutException tex ) {
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + MensajeInactividad );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + ex.Message );
@@ -143,7 +143,7 @@ namespace Kactus.Gateway {
 				return (com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData));
 			}
 			catch ( System.TimeoutException tex ) {
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + MensajeInactividad );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + ex.Message );
@@ -164,7 +164,7 @@ namespace Kactus.Gateway {
 			 throw new System.Runtime.InteropServices.COMException( cex.Message );
 		  }
 			catch ( System.TimeoutException tex ) {
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + MensajeInactividad );
 		  }
 		  catch ( System.Exception ex ) {
 			 throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + ex.Message );
@@ -227,10 +227,10 @@ namespace Kactus.Gateway {
 				throw new System.Runtime.InteropServices.COMException( fex.Message );
 			}
 			catch ( System.ServiceModel.CommunicationException cex ) {
-				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + Message );
+				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + MensajeInactividad );
 			}
 			catch ( System.TimeoutException tex ) {
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + MensajeInactividad );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + ex.Message );
@@ -246,10 +246,10 @@ namespace Kactus.Gateway {
 				throw new System.Runtime.InteropServices.COMException( fex.Message );
 			}
 			catch ( System.ServiceModel.CommunicationException cex ) {
-				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + "  " + Message );
+				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + "  " + MensajeInactividad );
 			}
 			catch ( System.TimeoutException tex ) {
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + "  " + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + "  " + MensajeInactividad );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + "  " + ex.Message );
@@ -265,10 +265,10 @@ namespace Kactus.Gateway {
 				throw new System.Runtime.InteropServices.COMException( fex.Message );
 			}
 			catch ( System.ServiceModel.CommunicationException cex ) {
-				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + "  " + Message );
+				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + "  " + MensajeInactividad );
 			}
 			catch ( System.TimeoutException tex ) {
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + "  " + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + "  " + MensajeInactividad );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + "  " + ex.Message );
@@ -289,10 +289,10 @@ namespace Kactus.Gateway {
 				throw new System.Runtime.InteropServices.COMException( fex.Message );
 			}
 			catch ( System.ServiceModel.CommunicationException cex ) {
-				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + "  " + Message );
+				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + "  " + MensajeInactividad );
 			}
 			catch ( System.TimeoutException tex ) {
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + "  " + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + "  " + MensajeInactividad );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + "  " + ex.Message );
@@ -311,10 +311,10 @@ namespace Kactus.Gateway {
 				throw new System.Runtime.InteropServices.COMException( fex.Message );
 			}
 			catch ( System.ServiceModel.CommunicationException cex ) {
-				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + "  " + Message );
+				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + "  " + MensajeInactividad );
 			}
 			catch ( System.TimeoutException tex ) {
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + "  " + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + "  " + MensajeInactividad );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + "  " + ex.Message );
@@ -331,10 +331,10 @@ namespace Kactus.Gateway {
 				throw new System.Runtime.InteropServices.COMException( fex.Message );
 			}
 			catch ( System.ServiceModel.CommunicationException cex ) {
-				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + "  " + Message );
+				throw new System.Runtime.InteropServices.COMException( cex.GetType().FullName + "  " + MensajeInactividad );
 			}
 			catch ( System.TimeoutException tex ) {
-				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + "  " + Message );
+				throw new System.Runtime.InteropServices.COMException( tex.GetType().FullName + "  " + MensajeInactividad );
 			}
 			catch ( System.Exception ex ) {
 				throw new System.Runtime.InteropServices.COMException( ex.GetType().FullName + "  " + ex.Message );
@@ -379,7 +379,7 @@ namespace Kactus.Gateway {
 		
 
 		private Kactus.Gateway.ServiceReference.IAppServerService com;
-		string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+		string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
 		Object g_data_in;
 		Object g_data_out;
