@@ -385,26 +385,26 @@ namespace Kactus.Gateway {
 		Object g_data_out;
 		string g_Txterror;
 
-		string g_valueA;
-		string g_valueB;
+		string g_servidor;
+		string g_servicio;
 
 		public ComAppServer() {
 		}
 
 		private void InicializaServer()
 		{
-			Set_Appserver(g_valueA,g_valueB);
+			Set_Appserver(g_servidor,g_servicio);
 			if(ProgramLogin(g_data_in,out g_data_out, out g_Txterror)==1)
 				throw new System.Runtime.InteropServices.COMException( g_Txterror );
 		}
 
-		public void Set_Appserver(string valueA, string valueB) 
+		public void Set_Appserver(string servidor, string servicio) 
 		{
 
-			g_valueA= valueA;
-			g_valueB= valueB;
+			g_servidor= servidor;
+			g_servicio= servicio;
 
-			KactusDiscovery.ServiceWrapper<Kactus.Gateway.ServiceReference.IAppServerService> serviceDisc = new KactusDiscovery.ServiceWrapper<Kactus.Gateway.ServiceReference.IAppServerService>(valueA, valueB);
+			KactusDiscovery.ServiceWrapper<Kactus.Gateway.ServiceReference.IAppServerService> serviceDisc = new KactusDiscovery.ServiceWrapper<Kactus.Gateway.ServiceReference.IAppServerService>(servidor, servicio);
 			this.com = serviceDisc.Channel;
 		}
 
@@ -425,7 +425,7 @@ namespace Kactus.Gateway {
 	[Guid("04056FE5-325B-4F01-AAAF-B9E84FEBAAFD")]
 	[ComVisible(true)]
 	public interface IComAppServer {
-		void Set_Appserver(String valueA, String valueB)
+		void Set_Appserver(String servidor, String servicio)
 		;
 		
 		int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)

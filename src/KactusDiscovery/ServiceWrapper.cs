@@ -4,10 +4,10 @@ namespace KactusDiscovery {
 	public class ServiceWrapper<T> {
 		public T Channel { get; private set; }
 
-		// valueA: host:puerto del servidor de aplicaciones; valueB: nombre del servicio.
-		public ServiceWrapper(string valueA, string valueB)
+		// servidor: host:puerto del servidor de aplicaciones.
+		public ServiceWrapper(string servidor, string servicio)
 		{
-			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), new EndpointAddress("net.tcp://" + servidor + "/" + servicio));
 			Channel = factory.CreateChannel();
 		}
 	}
