@@ -303,9 +303,7 @@ namespace Kactus.Gateway {
 		{
 			try {
 				object[] dataIN = (object[])pDataIN;
-				int resultado;
-				resultado = com.GenerarRMT(dataIN);
-				return resultado;
+				return com.GenerarRMT(dataIN);
 			}
 			catch( System.ServiceModel.FaultException fex ) {
 				throw new System.Runtime.InteropServices.COMException( fex.Message );
