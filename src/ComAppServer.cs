@@ -402,8 +402,7 @@ namespace Kactus.Gateway {
 			g_servidor= servidor;
 			g_servicio= servicio;
 
-			KactusDiscovery.ServiceWrapper<Kactus.Gateway.ServiceReference.IAppServerService> serviceDisc = new KactusDiscovery.ServiceWrapper<Kactus.Gateway.ServiceReference.IAppServerService>(servidor, servicio);
-			this.com = serviceDisc.Channel;
+			this.com = new KactusDiscovery.ServiceWrapper<Kactus.Gateway.ServiceReference.IAppServerService>(servidor, servicio).Channel;
 		}
 
 		#region IDisposable Members
